@@ -19,6 +19,15 @@ namespace WPFExcelReport
 
         public FLTRMATMOVData()
         {
+            Init();
+        }
+        public FLTRMATMOVData(Dictionary<string, object> DicGlobalPara)
+            : base(DicGlobalPara)//DicGlobalPara传入某个窗口的全局变量，并设置好连接数据库的变量
+        {
+            Init();
+        }
+        private void Init()
+        {
             BuildTrisList();
             tbGBMOVEMENT = new DataTable("ICC_GBMOVSUM");
             tbGBMOVEMENT.Columns.Add("ICCGLDAT",typeof(Int32));   //日期
@@ -38,11 +47,6 @@ namespace WPFExcelReport
             tbGBMOVEMENT.Columns.Add("ADJWEI", typeof(double));
             tbGBMOVEMENT.Columns.Add("ENDWEI", typeof(double));
             setGBDATINV.Merge(tbGBMOVEMENT);
-        }
-        public FLTRMATMOVData(Dictionary<string, object> DicGlobalPara)
-            : base(DicGlobalPara)//DicGlobalPara传入某个窗口的全局变量，并设置好连接数据库的变量
-        {
-
         }
         #endregion
         //Define the class level varables here
@@ -64,7 +68,7 @@ namespace WPFExcelReport
         /// </summary>
         string TrisInclude = "";
 
-        ArrayList ListGBInventory;
+        ArrayList ListGBInventory = new ArrayList();
         DataTable tbGBDATINV;
         List<GBMOVEMENT> ListGBMOVEMENT;
         List<WGSummary> ListWGSummary;
@@ -174,7 +178,7 @@ namespace WPFExcelReport
                 + "0 AS INWEI,0 AS OUTWEI, "//入库和出库重数0
                 + " 0 AS ADJWEI,"//调节重量
                 + "ROUND(SUM(A.ICCGLBSTNET/1000),1) AS ENDWEI "//期初=期末重量
-                + "FROM ICC_GLLG A,GPDAT B,GSDAT C,GSCOLOR D,LIEFDAT E " //新添加客户表
+                + "FROM ICC_GLLG A,GPDAT B,GSDAT C,GSCOLOR D " //新添加客户表
                 + "WHERE A.ICCGLMANDANT = B.GPMANDANT "
                 + " AND A.ICCGLPARTIE = B.GPPARTIE AND A.ICCGLPARTIEKZ = B.GPPARTIEKZ "
                 + " AND B.GPMANDANT = C.GSMANDANT(+) AND B.GPGART = C.GSART(+) "
@@ -238,11 +242,11 @@ namespace WPFExcelReport
                     Double STARTMTR;
 
                     ARTICLE = dw["ARTICLE"].ToString();
-                    GPGFARBE = dw["GPGFARBE"].ToString();
-                    SPPART = dw["GPSPPART"].ToString();
-                    FBPART = dw["GPFBPART"].ToString();
+                    GPGFARBE = dw["COLOR"].ToString();
+                    SPPART = dw["SPPART"].ToString();
+                    FBPART = dw["FBPART"].ToString();
                     ICCGLDAT = dw["ICCGLDAT"].ToString();
-                    STARTMTR = Math.Round(Convert.ToDouble(dw["STARTMTR"].ToString()), 1);
+                    STARTMTR = Math.Round(Convert.ToDouble(dw["STARTWEI"].ToString()), 1);
                     GBInventory gb = new GBInventory(ICCGLDAT, ARTICLE, GPGFARBE, SPPART, FBPART, STARTMTR, "  ");
                     ListGBInventory.Add(gb);
                 }
@@ -427,7 +431,7 @@ namespace WPFExcelReport
                 }
                 if (wbinv == null)
                 {
-                    wbinv = new WBInventory(ICCWBMDAT, "HL", ICCWBMWAKZ, ARTICLE, ICCWBMBESCHICH, ICCWBMDPART, 0, 0.0);
+                    wbinv = new WBInventory(ICCWBMDAT, "HL", ICCWBMWAKZ, ARTICLE, ICCWBMBESCHICH, ICCWBMDPART, STARTPCNUM, STARTMTR);
                     ListGBInventory.Add(wbinv);
                 }
                 if (wbinv.STARTPCNUM == 0)
