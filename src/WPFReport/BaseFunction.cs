@@ -55,11 +55,15 @@ namespace WPFExcelReport
             {
                 foreach (DataColumn dc in dtTarget.Columns)
                 {
-                    if (dwItem[dc] == DBNull.Value && dc.DataType == typeof(string))
+                    if (dwItem[dc] != DBNull.Value)
+                    {
+                        continue;
+                    }
+                    if (dc.DataType == typeof(string))
                     {
                         dwItem[dc] = "";
                     }
-                    else if (dwItem[dc] == DBNull.Value && dc.DataType.IsValueType)
+                    else if (dc.DataType.IsValueType)
                     {
                         dwItem[dc] = Activator.CreateInstance(dc.DataType);
                     }
