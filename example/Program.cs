@@ -26,7 +26,7 @@ namespace WPFExcelReport
             }
             DataRow dwUI = dtUI.Rows.Add(args[0], args[1], args[2], "");
             string connectionString = Environment.GetEnvironmentVariable("WPFREPORT_ORACLEDB")
-                ?? "Server=127.0.0.1;Port=3307;Database=erp;User ID=erp;Password=erp";
+                ?? "Data Source=127.0.0.1:3307/erp;User ID=erp;Password=erp";
             Dictionary<string, object> DicGlobalPara = new Dictionary<string, object>();
             DicGlobalPara["OracleDB"] = new OracleConnection(connectionString);
             FLTRMATMOVData data = new FLTRMATMOVData(DicGlobalPara);

@@ -19,7 +19,7 @@ namespace System.Data.OracleClient
 
         public int Fill(DataSet dataSet)
         {
-            using (MySqlConnection connection = new MySqlConnection(command.Connection.ConnectionString))
+            using (MySqlConnection connection = new MySqlConnection(command.Connection.MariaDbConnectionString))
             {
                 connection.Open();
                 new MySqlCommand("SET sql_mode='ORACLE,EMPTY_STRING_IS_NULL'", connection).ExecuteNonQuery();

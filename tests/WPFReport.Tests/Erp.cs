@@ -15,7 +15,7 @@ namespace WPFExcelReport.Tests
     public static class Erp
     {
         public static string ConnectionString =>
-            Environment.GetEnvironmentVariable("WPFREPORT_ORACLEDB") ?? "Server=127.0.0.1;Port=3307;Database=erp;User ID=erp;Password=erp";
+            Environment.GetEnvironmentVariable("WPFREPORT_ORACLEDB") ?? "Data Source=127.0.0.1:3307/erp;User ID=erp;Password=erp";
 
         public static OracleConnection Connection()
         {
@@ -24,7 +24,7 @@ namespace WPFExcelReport.Tests
 
         public static void Run(params string[] statements)
         {
-            using (MySqlConnection connection = new MySqlConnection(ConnectionString))
+            using (MySqlConnection connection = new MySqlConnection(Connection().MariaDbConnectionString))
             {
                 connection.Open();
                 foreach (string statement in statements)
