@@ -489,13 +489,13 @@ namespace WPFExcelReport
                     byte[] encodedBytes = null;
                     string Value;
                     string fieldname = "";
-                    foreach (DataRow dwFEHLER in dsResult.Tables["COLORDES"].Rows)
+                    foreach (DataRow dwCOLORDES in dsResult.Tables["COLORDES"].Rows)
                     {
                         fieldname = "COLORDES";
-                        encodedBytes = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dwFEHLER[fieldname].ToString().Trim());
+                        encodedBytes = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dwCOLORDES[fieldname].ToString().Trim());
                         Value = System.Text.Encoding.GetEncoding("gb2312").GetString(encodedBytes);
-                        dwFEHLER[fieldname] = Value;
-                        dwABPOS["COLORDES"] = dwFEHLER["COLORDES"];
+                        dwCOLORDES[fieldname] = Value;
+                        dwABPOS["COLORDES"] = dwCOLORDES["COLORDES"];
                     }
                 }
 
