@@ -154,8 +154,6 @@ namespace WPFExcelReport
         {
             DataSet ds = new DataSet();
             DataSet ds2 = new DataSet();
-            DataSet ds3 = new DataSet();
-            DataSet ds4 = new DataSet();
             DataTable dtTarget =null;
             String fieldname;
               string SDATE = dwABPOS["WBSRTDATE"].ToString().Trim();
@@ -197,7 +195,6 @@ namespace WPFExcelReport
                     SetDefault(dtTarget);
                     fieldname = "";
                     DataRow dwTarget = null;
-                    List<DataRow> dwList = new List<DataRow>();
                     byte[] encodedBytes = null;
                     string Value;
                     ListGBMOVEMENT = new List<GBMOVEMENT>();
@@ -267,7 +264,6 @@ namespace WPFExcelReport
         public DataSet GetRawData(DataRow dwABPOS)
         {
             DataSet ds = new DataSet();    DataSet ds2 = new DataSet();
-            DataSet ds3 = new DataSet();    DataSet ds4 = new DataSet();
             DataTable dtTarget = null;
             String fieldname;
             string SDATE = dwABPOS["WBSRTDATE"].ToString().Trim();
@@ -341,7 +337,6 @@ namespace WPFExcelReport
                     byte[] encodedBytes = null;
                     string Value;
                     fieldname = "";
-                    List<DataRow> dwList = new List<DataRow>();
                     foreach (DataRow dwItem in dtTarget.Rows)
                     {
                         //ARTICLE
@@ -392,9 +387,7 @@ namespace WPFExcelReport
             Int32 INPCNUM;
             Double OUTMTR;
             Int32 OUTPCNUM;
-            Double ADJMTR, ENDMTR;
-            Int32 ENDPCNUM;String sqlstr;
-            DataTable dtTarget;
+            Double ADJMTR;
             WBInventory wbinv;
             try
             {
@@ -417,7 +410,6 @@ namespace WPFExcelReport
                 OUTMTR = Math.Round(Convert.ToDouble(dwICC_WBMOV["OUTMTR"].ToString()), 1);
                 OUTPCNUM = Convert.ToInt16(dwICC_WBMOV["OUTPCNUM"].ToString());
                 ADJMTR = Math.Round(Convert.ToDouble(dwICC_WBMOV["ADJMTR"].ToString()), 1);
-                ENDMTR = 0.0; ENDPCNUM = 0;
 
                 
                 wbinv = null;
@@ -522,7 +514,6 @@ namespace WPFExcelReport
 
         public DataSet BuildWBBST(DataRow dwUI)
         {
-            string msg = "查询完成";
             DataSet ds = new DataSet();
             DataSet ds2 = new DataSet();
             try
